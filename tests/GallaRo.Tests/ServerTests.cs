@@ -116,6 +116,19 @@ public class ServerTests : IAsyncLifetime
 
         await Assert.ThrowsAsync<HttpRequestException>(
             () => new UpdateManager(_httpClient).UpdateAllAsync(new ListProgress(), CancellationToken.None));
+
+        // Ein Manifest-Eintrag ausserhalb des Spielordners wird nicht geschrieben.
+        LauncherConfig.GameDirectory = Path.Combine(Directory.CreateTempSubdirectory("gallaro").FullName, "Game");
+        var manifest = new ManifestHandler("""{"version":"1.0.0","files":[{"path":"../aussen.dat","sha256":""}]}""");
+        await Assert.ThrowsAsync<InvalidDataException>(
+            () => new UpdateManager(new HttpClient(manifest)).UpdateAllAsync(new ListProgress(), CancellationToken.None));
+        Assert.False(File.Exists(Path.Combine(LauncherConfig.GameDirectory, "..", "aussen.dat")));
+    }
+
+    private class ManifestHandler(string json) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken ct) =>
+            Task.FromResult(new HttpResponseMessage { Content = new StringContent(json) });
     }
 
     private class ListProgress : List<UpdateProgress>, IProgress<UpdateProgress>
