@@ -33,13 +33,13 @@ public class UpdateManager
             ?? throw new InvalidDataException("Manifest ist leer");
         Logger.Info($"Manifest geladen: Version {manifest.Version}, {manifest.Files.Count} Dateien");
 
-        string gameDirectory = Path.GetFullPath(LauncherConfig.GameDirectory);
+        string gameDirectory = Path.TrimEndingDirectorySeparator(Path.GetFullPath(LauncherConfig.GameDirectory)) + Path.DirectorySeparatorChar;
         for (int i = 0; i < manifest.Files.Count; i++)
         {
             ct.ThrowIfCancellationRequested();
             var file = manifest.Files[i];
             string localPath = Path.GetFullPath(file.Path, gameDirectory);
-            if (!localPath.StartsWith(Path.TrimEndingDirectorySeparator(gameDirectory) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+            if (!localPath.StartsWith(gameDirectory, StringComparison.Ordinal))
                 throw new InvalidDataException($"Ungueltiger Pfad im Manifest: {file.Path}");
             bool upToDate = File.Exists(localPath) && await ComputeSha256Async(localPath, ct) == file.Sha256.ToLowerInvariant();
 
