@@ -357,7 +357,7 @@ public partial class MainWindow : Window
             hidePanel.Visibility = Visibility.Collapsed;
             showPanel.Opacity = 0;
             showPanel.Visibility = Visibility.Visible;
-            showPanel.BeginStoryboard((Storyboard)FindResource("FadeIn"));
+            showPanel.BeginStoryboard(fadeIn);
         };
         hidePanel.BeginStoryboard(currentFadeOut);
     }
