@@ -490,8 +490,8 @@ public partial class MainWindow : Window
             else
             {
                 // Extrahiere die nummerischen Werte für die Aktualisierung
-                var split1 = VersionText.Text.Split(':');
-                if (split1.Length > 1) VersionText.Text = Loc.Get("UI_LocalVer") + split1[1].Trim();
+                var versionParts = VersionText.Text.Split(':');
+                if (versionParts.Length > 1) VersionText.Text = Loc.Get("UI_LocalVer") + versionParts[1].Trim();
             }
 
             // Aktualisiere bestehende rote/grüne Fehlertexte, falls ein Fehler zuvor schon angezeigt ist.
